@@ -286,7 +286,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
     private void SetLabels(Style pStyle)
     {
         ImageAndTextGridBloc imBloc = GetComponentInChildren<ImageAndTextGridBloc>();
-        // Keyed by label text, so two label styles with the same text make Add throw.
+        // Keyed by label text, so a label whose text is already listed is skipped.
         Dictionary<string, Sprite> lLabelsDictionary = new Dictionary<string, Sprite>();
         var lLabels = CurrentData.ContentNode[FicheRandoData.Labels.Value];
         for (int i = 0; i < lLabels.Count; i++)
@@ -297,7 +297,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
             if (lLabel != null && lLabel.InfoExist(LabelStyle.Icon.Value) && lLabel.InfoExist(LabelStyle.Text.Value))
             {
                 string labelText = lLabel.GetString(LabelStyle.Text);
-                lLabelsDictionary.Add(labelText, lLabel.GetSprite(LabelStyle.Icon));
+                lLabelsDictionary.TryAdd(labelText, lLabel.GetSprite(LabelStyle.Icon));
             }
         }
         imBloc.SetInfos(lLabelsDictionary, Color.white, "FicheTextBase");
@@ -396,6 +396,9 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
                 JSONNode lMediaNode = CurrentData.ContentNode[FicheServiceBaseData.Medias.Value][i];
                 lMedias.Add(new MediaInfo(lMediaNode));
                 yield return null;
+                // OnClose may have destroyed the sheet meanwhile; Unity then compares it equal to null.
+                if (this == null)
+                    yield break;
             }
         }
 

@@ -110,7 +110,7 @@ public class FicheRandoTests
         Assert.Equal("24,5 km", TextAt(lFiche, "InfosRandoBloc/Distance"));
         Assert.Equal("380m", TextAt(lFiche, "InfosRandoBloc/Elevation"));
         Assert.Equal("Parking du lac", TextAt(lFiche, "Infos/TitleAndTextBloc_Departure/Text"));
-        // Labels whose style is missing or has no icon are left out.
+        // Labels whose style is missing or has no icon are left out, and a repeated label is shown once.
         Assert.Equal(2, lFiche.transform.Find("Labels").childCount);
     }
 
