@@ -44,8 +44,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         RectTr.offsetMax = new Vector2(-500f, 0f);
         RectTr.localScale = Vector3.one;
 
-        Color lCol = pStyle.GetColor(FicheBaseStyle.FicheBackgroundColor);
-        GetComponentInChildren<Image>().color = lCol;
+        GetComponentInChildren<Image>().color = pStyle.GetColor(FicheBaseStyle.FicheBackgroundColor);
         CoroutineObject.GetInstance().StartCoroutine(SetPhotoAndVideo());
 
         // Simulation is on when the node's simulation module flag is missing or true, and only if
@@ -118,9 +117,9 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         }
 
         // Fill companion object with images, and data
-        (lBackQr.GetComponent<Image>()).sprite = currentStyle.GetSprite(FicheBaseStyle.qr_back);
+        lBackQr.GetComponent<Image>().sprite = currentStyle.GetSprite(FicheBaseStyle.qr_back);
         lArrow.GetComponent<Image>().sprite = currentStyle.GetSprite(FicheBaseStyle.qr_arrow);
-        (lQr.GetComponent<Image>()).sprite = lCompanionContent.StringToQRCode(Color.white, Color.black, 512);
+        lQr.GetComponent<Image>().sprite = lCompanionContent.StringToQRCode(Color.white, Color.black, 512);
     }
 
     /// <summary>
@@ -414,7 +413,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         else
         {
             lViewer.gameObject.SetActive(false);
-            (lPhoto).gameObject.SetActive(false);
+            lPhoto.gameObject.SetActive(false);
         }
     }
 
